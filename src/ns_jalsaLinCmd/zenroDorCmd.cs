@@ -100,7 +100,7 @@ namespace ns_jalsaLinCmd
             binaryCmd = new byte[0];
             byte[] temp = new byte[0];
             binaryCmd = ns_common.bytes_unitls.bytes_bind(binaryCmd, typeSubType);
-            if (tag_list != null)
+            if (tag_list != null && tag_list.Count > 0)
             {
                 for (int i = 0; i < tag_list.Count; i++)
                 {

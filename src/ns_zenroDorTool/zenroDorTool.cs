@@ -77,7 +77,14 @@ namespace ns_zenroDorTool
 
         public void parse(byte[] bytes)
         {
-
+            eblongEnable = (bytes[0] & 0x02) != 0;
+            irDisable = (bytes[1] & 0x01) != 0;
+            zwDisable = (bytes[1] & 0x02) != 0;
+            apEnable = (bytes[1] & 0x04) != 0;
+            includeEnable = (bytes[1] & 0x08) != 0;
+            batchCmdEnable = (bytes[1] & 0x10) != 0;
+            groupCmdEnable = (bytes[1] & 0x20) != 0;
+            dscEnable = (bytes[1] & 0x40) != 0;
         }
     }
 }
