@@ -63,12 +63,15 @@ public class zenroDorCmdTests
         byte[] key = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 };
         zenroDorCmd cmd = new zenroDorCmd(0x20, 0x01);
         cmd.addTag(1, (byte)0x09);
+        zenroDorCmd bodyCmd = new zenroDorCmd(0x20, 0x02);
+        bodyCmd.AddNotTagBinary(new byte[] { 1, 2, 3 });
         long before = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        byte[] frame;
+        byte[] frame, bodyFrame;
         try
         {
             zenroDorCmd.g_aesKey = key;
             frame = cmd.getEncryptTransferredCmd();
+            bodyFrame = bodyCmd.getEncryptTransferredCmd();
         }
         finally
         {
@@ -76,6 +79,25 @@ public class zenroDorCmdTests
         }
         long after = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
+        byte[] plain = decryptTag28(frame, key);
+        Assert.Equal(new byte[] { 0x20, 0x01, 0x00, 0x0d, 0x00, 0x01, 0x00, 0x01, 0x09, 0x00, 104, 0x00, 0x04 }, plain[0..13]);
+        long time = (long)plain[13] << 24 | (long)plain[14] << 16 | (long)plain[15] << 8 | plain[16];
+        Assert.InRange(time, before, after);
+        Assert.Equal(18, plain.Length);
+
+        // a body without tags is kept, and the time follows it
+        byte[] bodyPlain = decryptTag28(bodyFrame, key);
+        Assert.Equal(new byte[] { 0x20, 0x02, 0x00, 0x0b, 0x01, 0x02, 0x03, 0x00, 104, 0x00, 0x04 }, bodyPlain[0..11]);
+        Assert.Equal(16, bodyPlain.Length);
+
+        zenroDorCmd plainCmd = new zenroDorCmd(0x20, 0x01);
+        plainCmd.addTag(1, (byte)0x09);
+        Assert.Equal(plainCmd.getTransferredCmd(), plainCmd.getEncryptTransferredCmd());
+    }
+
+    // unescapes a 0x7e frame of a command 106/1 and decrypts its tag 28
+    private static byte[] decryptTag28(byte[] frame, byte[] key)
+    {
         Assert.Equal(0x7e, frame[0]);
         Assert.Equal(0x7e, frame[^1]);
         List<byte> raw = new List<byte>();
@@ -89,14 +111,6 @@ public class zenroDorCmdTests
 
         Aes aes = Aes.Create();
         aes.Key = key;
-        byte[] plain = aes.DecryptEcb(raw.GetRange(8, length).ToArray(), PaddingMode.PKCS7);
-        Assert.Equal(new byte[] { 0x20, 0x01, 0x00, 0x0d, 0x00, 0x01, 0x00, 0x01, 0x09, 0x00, 104, 0x00, 0x04 }, plain[0..13]);
-        long time = (long)plain[13] << 24 | (long)plain[14] << 16 | (long)plain[15] << 8 | plain[16];
-        Assert.InRange(time, before, after);
-        Assert.Equal(18, plain.Length);
-
-        zenroDorCmd plainCmd = new zenroDorCmd(0x20, 0x01);
-        plainCmd.addTag(1, (byte)0x09);
-        Assert.Equal(plainCmd.getTransferredCmd(), plainCmd.getEncryptTransferredCmd());
+        return aes.DecryptEcb(raw.GetRange(8, length).ToArray(), PaddingMode.PKCS7);
     }
 }

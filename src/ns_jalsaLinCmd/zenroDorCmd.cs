@@ -98,7 +98,7 @@ namespace ns_jalsaLinCmd
         public byte[] generateBinCmd()
         {
             binaryCmd = new byte[0];
-            byte[] temp = new byte[0];
+            byte[] temp = notTagBinValue ?? new byte[0];
             binaryCmd = ns_common.bytes_unitls.bytes_bind(binaryCmd, typeSubType);
             if (tag_list != null && tag_list.Count > 0)
             {
@@ -160,6 +160,7 @@ namespace ns_jalsaLinCmd
                 addTag(tag);
 
                 generateBinCmd();
+                tag_list.Remove(tag);
                 zenroDorCmd cmd = new zenroDorCmd(106, 1);
 
                 tag = new ns_tlvTag.tlvTag();

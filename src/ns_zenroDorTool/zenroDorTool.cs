@@ -24,7 +24,7 @@ namespace ns_zenroDorTool
 
             try
             {
-                StreamReader stream = new System.IO.StreamReader(_countryFile, System.Text.Encoding.Default);
+                using StreamReader stream = new System.IO.StreamReader(_countryFile, System.Text.Encoding.Default);
 
                 while (true)
                 {
