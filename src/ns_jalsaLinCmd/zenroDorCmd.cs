@@ -139,7 +139,7 @@ namespace ns_jalsaLinCmd
         public void AddNotTagBinary(byte data)
         {
             byte[] bData = new byte[1];
-            bData[0] = (byte)data;
+            bData[0] = data;
             notTagBinValue = bData;
         }
 

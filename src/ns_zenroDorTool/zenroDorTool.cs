@@ -33,9 +33,7 @@ namespace ns_zenroDorTool
                     {
                         break;
                     }
-                    string item = temp.ToString();
-
-                    string[] itemArray = item.Split(new char[] { '\'' });
+                    string[] itemArray = temp.Split(new char[] { '\'' });
                     countryCodeMap.Add(itemArray[1], itemArray[3]);
                 }
             }
